@@ -100,7 +100,7 @@ namespace NorteZo.Mxs
         /// </summary>
         private void ExWindow_OnCloseClick(object sender, RoutedEventArgs e)
         {
-            Settings.Default.Save();
+            Properties.Settings.Default.Save();
             Close();
         }
     }

@@ -1,4 +1,4 @@
-using Amax;
+using NorteZo.Mxs.Common;
 using System;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;

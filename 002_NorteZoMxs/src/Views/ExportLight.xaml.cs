@@ -140,7 +140,7 @@ namespace NorteZo.Mxs.Views
                     var result =
                             Amax.ScriptHelper.ExecuteMaxscriptCommand(
                                 $"NorteZo.getSnapshotLight @\"{ImgFile}\" "
-                                    + $" type:\"{SelectedRenderer}\" mode:\"Low\" cd:{View.wfnbIntensity.Value} dis:{View.wfnbDistance.Value} renderW:{Settings.Default.RenderWidthSmall}",
+                                    + $" type:\"{SelectedRenderer}\" mode:\"Low\" cd:{View.wfnbIntensity.Value} dis:{View.wfnbDistance.Value} renderW:{Properties.Settings.Default.RenderWidthSmall}",
                                 MaxsCommandType.ExecuteStringMaxscriptQuery)?.ToString();
                     // A null result with no image still reaches ShowMessage, and null is stored as
                     // the message.
@@ -169,7 +169,7 @@ namespace NorteZo.Mxs.Views
                     var result =
                             Amax.ScriptHelper.ExecuteMaxscriptCommand(
                                 $"NorteZo.getSnapshotLight @\"{ImgFile}\" "
-                                    + $" type:\"{SelectedRenderer}\" mode:\"Height\" cd:{View.wfnbIntensity.Value} dis:{View.wfnbDistance.Value} renderW:{Settings.Default.RenderWidthBig}",
+                                    + $" type:\"{SelectedRenderer}\" mode:\"Height\" cd:{View.wfnbIntensity.Value} dis:{View.wfnbDistance.Value} renderW:{Properties.Settings.Default.RenderWidthBig}",
                                 MaxsCommandType.ExecuteStringMaxscriptQuery)?.ToString();
                     if (String.IsNullOrEmpty(result) && File.Exists(ImgFile))
                     {

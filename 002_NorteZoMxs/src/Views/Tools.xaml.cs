@@ -13,4 +13,12 @@ namespace NorteZo.Mxs.Views {
             DataContext = new ToolsViewModel(this);
         }
     }
+
+    /// <summary>
+    /// Adds nothing to the base class, like SettingsViewModel.
+    /// </summary>
+    public class ToolsViewModel : Models.ViewModelBase<Tools> {
+        public ToolsViewModel(Tools view) : base(view) {
+        }
+    }
 }
