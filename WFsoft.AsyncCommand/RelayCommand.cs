@@ -6,25 +6,10 @@ namespace WFsoft.AsyncCommand
     /// <summary>
     /// 命令：执行时把参数交给构造时传入的委托，随时可执行。
     /// </summary>
-    public class RelayCommand : ICommand
+    public class RelayCommand : RelayCommand<object>
     {
-        private readonly Action<object> execute;
-
-        public RelayCommand(Action<object> execute)
+        public RelayCommand(Action<object> execute) : base(execute)
         {
-            this.execute = execute;
-        }
-
-        public event EventHandler CanExecuteChanged { add { } remove { } }
-
-        public bool CanExecute(object parameter)
-        {
-            return true;
-        }
-
-        public void Execute(object parameter)
-        {
-            execute(parameter);
         }
     }
 

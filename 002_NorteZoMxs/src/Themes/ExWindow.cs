@@ -13,7 +13,6 @@ namespace NorteZo.Mxs.Themes
         public ExWindow()
         {
             WindowStyle = WindowStyle.None;
-            ResizeMode = ResizeMode.NoResize;
         }
 
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
