@@ -6,6 +6,7 @@
  * Built with gcc into accore.dll by accore.targets; NorteZo.Cad.dll.config maps the
  * decorated acedPostCommand name to the plain export for Mono.
  */
+#include <stdbool.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <string.h>
@@ -88,10 +89,10 @@ void *acedGetAcadDockCmdLine(void)
 }
 
 /* Exported as ?acedPostCommand@@YA_NPEB_W@Z on Windows; the text arrives as UTF-8 under Mono (CharSet.Auto). */
-int acedPostCommand(const char *command)
+bool acedPostCommand(const char *command)
 {
     record(command);
-    return 1;
+    return true;
 }
 
 /* Read by the tests alone: the last command that reached the stand-in. */

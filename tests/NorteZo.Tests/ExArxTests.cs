@@ -31,7 +31,7 @@ namespace NorteZo.Tests
         [Fact]
         public void PostedCommandReachesTheHost()
         {
-            Assert.Equal(1, ExArx.acedPostCommand("_REGEN "));
+            Assert.True(ExArx.acedPostCommand("_REGEN "));
             Assert.Equal("_REGEN ", Marshal.PtrToStringAnsi(accoreLastCommand()));
         }
     }

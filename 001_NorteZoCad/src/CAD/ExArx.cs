@@ -37,11 +37,12 @@ namespace NorteZo.Cad.CAD
 
         /// <summary>
         /// A C++ decorated name binds only when the export has exactly that signature; CharSet.Auto
-        /// sends UTF-16 on Windows.
+        /// sends UTF-16 on Windows. The export returns a one-byte bool.
         /// </summary>
         [DllImport("accore.dll", EntryPoint = "?acedPostCommand@@YA_NPEB_W@Z",
             CharSet = CharSet.Auto,
             CallingConvention = CallingConvention.Cdecl)]
-        public static extern int acedPostCommand(string strExpr);
+        [return: MarshalAs(UnmanagedType.I1)]
+        public static extern bool acedPostCommand(string strExpr);
     }
 }

@@ -1,5 +1,6 @@
 using NorteZo.Mxs.Common;
 using System;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Windows;
@@ -44,7 +45,8 @@ namespace NorteZo.Mxs.Themes
         }
 
         /// <summary>
-        /// The getter reads the displayed text, not the stored property. The setter writes both.
+        /// The getter reads the displayed text, or the stored property when the text is not a
+        /// number. The setter writes both, the text always with a point.
         /// </summary>
         public double Value
         {
@@ -52,14 +54,14 @@ namespace NorteZo.Mxs.Themes
             {
                 if (IsInt == false)
                 {
-                    return double.Parse(number.Text);
+                    return double.TryParse(number.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out var result) ? result : (double)GetValue(ValueProperty);
                 }
-                else return int.Parse(number.Text);
+                else return int.TryParse(number.Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out var intResult) ? intResult : (double)GetValue(ValueProperty);
             }
             set
             {
                 SetValue(ValueProperty, value);
-                number.Text = value.ToString();
+                number.Text = value.ToString(CultureInfo.InvariantCulture);
             }
         }
 
@@ -159,9 +161,9 @@ namespace NorteZo.Mxs.Themes
             //输入小数点
             if (e.Text == ".")
             {
-                // Typing "." at the front inserts a leading zero and moves the caret past it, so
-                // text "5" becomes "0.5".
-                if (!oldText.Contains(".") && number.SelectionStart == 0)
+                // Typing an allowed "." at the front inserts a leading zero and moves the caret past
+                // it, so text "5" becomes "0.5". A point in front of the minus sign is dropped.
+                if (!e.Handled && !oldText.Contains(".") && number.SelectionStart == 0 && !oldText.StartsWith("-"))
                 {//没有小数点，光标在最前端时，补全小数点前面的0
                     var newText = number.Text;
                     int indexIn = number.SelectionStart;
@@ -173,7 +175,7 @@ namespace NorteZo.Mxs.Themes
 
                 // This checks the text from before the zero was inserted, so at most one point is
                 // kept.
-                if (oldText.Contains("."))
+                if (oldText.Contains(".") || number.SelectionStart == 0 && oldText.StartsWith("-"))
                 {//最多只允许一个小数点 
                     e.Handled = true;
                 }
@@ -190,17 +192,17 @@ namespace NorteZo.Mxs.Themes
             double result;
             // Text that does not parse, such as "" or "-", is left alone so partial input can
             // still be typed.
-            if (double.TryParse(number.Text, out result))
+            if (double.TryParse(number.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
             {
                 // Out-of-range text is replaced by the nearest limit through the Value setter.
                 // That rewrites the text and raises this handler again, so the caret is moved to
                 // the end.
-                if (double.Parse(number.Text) > MaxValue)
+                if (double.Parse(number.Text, CultureInfo.InvariantCulture) > MaxValue)
                 {
                     Value = MaxValue;
                     number.SelectionStart = number.Text.Length;
                 }
-                else if (double.Parse(number.Text) < MinValue)
+                else if (double.Parse(number.Text, CultureInfo.InvariantCulture) < MinValue)
                 {
                     Value = MinValue;
                     number.SelectionStart = number.Text.Length;
@@ -215,7 +217,7 @@ namespace NorteZo.Mxs.Themes
                         power *= 10;
                     }
                     //采用截断法取小数点
-                    double cutNum = Math.Truncate(double.Parse(number.Text) * power) / power;
+                    double cutNum = Math.Truncate(double.Parse(number.Text, CultureInfo.InvariantCulture) * power) / power;
                     Value = cutNum;
                     number.SelectionStart = number.Text.Length;
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
@@ -140,7 +141,7 @@ namespace NorteZo.Mxs.Views
                     var result =
                             Amax.ScriptHelper.ExecuteMaxscriptCommand(
                                 $"NorteZo.getSnapshotLight @\"{ImgFile}\" "
-                                    + $" type:\"{SelectedRenderer}\" mode:\"Low\" cd:{View.wfnbIntensity.Value} dis:{View.wfnbDistance.Value} renderW:{Properties.Settings.Default.RenderWidthSmall}",
+                                    + $" type:\"{SelectedRenderer}\" mode:\"Low\" cd:{View.wfnbIntensity.Value.ToString(CultureInfo.InvariantCulture)} dis:{View.wfnbDistance.Value.ToString(CultureInfo.InvariantCulture)} renderW:{Properties.Settings.Default.RenderWidthSmall}",
                                 MaxsCommandType.ExecuteStringMaxscriptQuery)?.ToString();
                     // A null result with no image still reaches ShowMessage, and null is stored as
                     // the message.
@@ -169,7 +170,7 @@ namespace NorteZo.Mxs.Views
                     var result =
                             Amax.ScriptHelper.ExecuteMaxscriptCommand(
                                 $"NorteZo.getSnapshotLight @\"{ImgFile}\" "
-                                    + $" type:\"{SelectedRenderer}\" mode:\"Height\" cd:{View.wfnbIntensity.Value} dis:{View.wfnbDistance.Value} renderW:{Properties.Settings.Default.RenderWidthBig}",
+                                    + $" type:\"{SelectedRenderer}\" mode:\"Height\" cd:{View.wfnbIntensity.Value.ToString(CultureInfo.InvariantCulture)} dis:{View.wfnbDistance.Value.ToString(CultureInfo.InvariantCulture)} renderW:{Properties.Settings.Default.RenderWidthBig}",
                                 MaxsCommandType.ExecuteStringMaxscriptQuery)?.ToString();
                     if (String.IsNullOrEmpty(result) && File.Exists(ImgFile))
                     {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Windows.Controls;
 using WFsoft.AsyncCommand;
@@ -198,7 +199,7 @@ namespace NorteZo.Mxs.Views {
                        // Snapshot pass: small render width, and tile comes from the view's numeric
                        // box.
                        var executeResult =
-                           Amax.ScriptHelper.ExecuteMaxscriptCommand($@"NorteZo.getRenderMat @""{ImgFile}"" type:""{SelectedRenderer}"" renderW:{Properties.Settings.Default.RenderWidthSmall} tile:{View.wfnb.Value}",
+                           Amax.ScriptHelper.ExecuteMaxscriptCommand($@"NorteZo.getRenderMat @""{ImgFile}"" type:""{SelectedRenderer}"" renderW:{Properties.Settings.Default.RenderWidthSmall} tile:{View.wfnb.Value.ToString(CultureInfo.InvariantCulture)}",
                                MaxsCommandType.ExecuteStringMaxscriptQuery)?.ToString();
                        // An empty script result together with an existing file counts as success.
                        // Any other combination shows the returned text.
@@ -221,7 +222,7 @@ namespace NorteZo.Mxs.Views {
                        // Full render: same script as ScreenShot, but with mode "Height" and the
                        // large render width.
                        var executeResult =
-                           Amax.ScriptHelper.ExecuteMaxscriptCommand($@"NorteZo.getRenderMat @""{ImgFile}"" type:""{SelectedRenderer}"" mode:""Height"" renderW:{Properties.Settings.Default.RenderWidthBig} tile:{View.wfnb.Value}",
+                           Amax.ScriptHelper.ExecuteMaxscriptCommand($@"NorteZo.getRenderMat @""{ImgFile}"" type:""{SelectedRenderer}"" mode:""Height"" renderW:{Properties.Settings.Default.RenderWidthBig} tile:{View.wfnb.Value.ToString(CultureInfo.InvariantCulture)}",
                                MaxsCommandType.ExecuteStringMaxscriptQuery)?.ToString();
                        if (string.IsNullOrEmpty(executeResult) && File.Exists(ImgFile)) {
                            ImageSource = ImageHelper.GetImageSource(ImgFile);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Controls;
@@ -182,9 +183,9 @@ namespace NorteZo.Mxs.Views {
                        if (File.Exists(ImgFile)) {
                            File.Delete(ImgFile);
                        }
-                       // Rounds the zoom to two decimals before embedding it in the script, e.g.
-                       // 1.23456 becomes 1.23.
-                       var vZoom = Math.Round(View.viewZoom.Value, 2);
+                       // Rounds the zoom to two decimals and writes it with a point before embedding it
+                       // in the script, e.g. 1.23456 becomes 1.23.
+                       var vZoom = Math.Round(View.viewZoom.Value, 2).ToString(CultureInfo.InvariantCulture);
                        var executeResult =
                            Amax.ScriptHelper.ExecuteMaxscriptCommand($@"NorteZo.getSnapshotModel @""{ImgFile}"" vZoom:{vZoom} renderW:{Properties.Settings.Default.RenderWidthBig}",
                                MaxsCommandType.ExecuteStringMaxscriptQuery)?.ToString();
@@ -215,7 +216,7 @@ namespace NorteZo.Mxs.Views {
                                .Color.G;
                        var b = ((SolidColorBrush) SelectedRenderBackground.Brush)
                                .Color.B;
-                       var vZoom = Math.Round(View.viewZoom.Value, 2);
+                       var vZoom = Math.Round(View.viewZoom.Value, 2).ToString(CultureInfo.InvariantCulture);
                        var executResult =
                            Amax.ScriptHelper.ExecuteMaxscriptCommand($@"NorteZo.getRenderModel @""{ImgFile}"" user_color:(color {r} {g} {b}) vZoom:{vZoom} renderW:{Properties.Settings.Default.RenderWidthBig}",
                                MaxsCommandType.ExecuteStringMaxscriptQuery)?.ToString();
