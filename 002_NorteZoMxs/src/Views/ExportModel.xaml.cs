@@ -183,8 +183,8 @@ namespace NorteZo.Mxs.Views {
                        if (File.Exists(ImgFile)) {
                            File.Delete(ImgFile);
                        }
-                       // Rounds the zoom to two decimals and writes it with a point before embedding it
-                       // in the script, e.g. 1.23456 becomes 1.23.
+                       // Rounds the zoom to two decimals and writes it with a point before embedding
+                       // it in the script, e.g. 1.23456 becomes 1.23.
                        var vZoom = Math.Round(View.viewZoom.Value, 2).ToString(CultureInfo.InvariantCulture);
                        var executeResult =
                            Amax.ScriptHelper.ExecuteMaxscriptCommand($@"NorteZo.getSnapshotModel @""{ImgFile}"" vZoom:{vZoom} renderW:{Properties.Settings.Default.RenderWidthBig}",
