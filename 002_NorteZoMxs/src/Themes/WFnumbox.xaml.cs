@@ -21,17 +21,17 @@ namespace NorteZo.Mxs.Themes
         private const bool DefaultIsInt = false;
         private const int DefaultDecimalPlaces = 1;
 
-        public static DependencyProperty IsIntProperty = DependencyProperty.Register("IsInt", typeof(bool), typeof(WFnumbox), new FrameworkPropertyMetadata((object)false, new PropertyChangedCallback(OnValueChanged)));
+        public static DependencyProperty IsIntProperty = DependencyProperty.Register("IsInt", typeof(bool), typeof(WFnumbox), new FrameworkPropertyMetadata(DefaultIsInt, OnValueChanged));
 
-        public static DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(WFnumbox), new FrameworkPropertyMetadata((object)0.0, new PropertyChangedCallback(OnValueChanged)));
+        public static DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(WFnumbox), new FrameworkPropertyMetadata(DefaultValue, OnValueChanged));
 
-        public static DependencyProperty MaxValueProperty = DependencyProperty.Register("MaxValue", typeof(double), typeof(WFnumbox), new FrameworkPropertyMetadata((object)DefaultMaxValue, new PropertyChangedCallback(OnValueChanged)));
+        public static DependencyProperty MaxValueProperty = DependencyProperty.Register("MaxValue", typeof(double), typeof(WFnumbox), new FrameworkPropertyMetadata(DefaultMaxValue, OnValueChanged));
 
-        public static DependencyProperty MinValueProperty = DependencyProperty.Register("MinValue", typeof(double), typeof(WFnumbox), new FrameworkPropertyMetadata((object)0.0, new PropertyChangedCallback(OnValueChanged)));
+        public static DependencyProperty MinValueProperty = DependencyProperty.Register("MinValue", typeof(double), typeof(WFnumbox), new FrameworkPropertyMetadata(DefaultMinValue, OnValueChanged));
 
-        public static DependencyProperty IncrementProperty = DependencyProperty.Register("Increment", typeof(double), typeof(WFnumbox), new FrameworkPropertyMetadata((object)1.0, new PropertyChangedCallback(OnValueChanged)));
+        public static DependencyProperty IncrementProperty = DependencyProperty.Register("Increment", typeof(double), typeof(WFnumbox), new FrameworkPropertyMetadata(DefaultChange, OnValueChanged));
 
-        public static DependencyProperty DecimalPlacesProperty = DependencyProperty.Register("DecimalPlaces", typeof(int), typeof(WFnumbox), new FrameworkPropertyMetadata((object)1, new PropertyChangedCallback(OnValueChanged)));
+        public static DependencyProperty DecimalPlacesProperty = DependencyProperty.Register("DecimalPlaces", typeof(int), typeof(WFnumbox), new FrameworkPropertyMetadata(DefaultDecimalPlaces, OnValueChanged));
 
         public WFnumbox()
         {
@@ -182,7 +182,7 @@ namespace NorteZo.Mxs.Themes
             }
         }
 
-        private void TextBox_PreviewMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void TextBox_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {//触摸输入时自动关闭系统快捷键
             ScriptHelper.DisableAccelerators();
         }
