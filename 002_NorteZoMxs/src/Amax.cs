@@ -55,7 +55,7 @@ namespace NorteZo.Mxs
                 MinVersion = MaxVersion - 3 > 2010 ? MaxVersion - 3 : 2010;
                 // Path.Combine throws if the NorteZo environment variable is missing, and the
                 // catch below then leaves RootPath null.
-                RootPath = System.IO.Path.Combine(Environment.GetEnvironmentVariable("NorteZo"), "Script\\3dsMax");
+                RootPath = Path.Combine(Environment.GetEnvironmentVariable("NorteZo"), "Script\\3dsMax");
             }
             catch (Exception){ }
         }
@@ -66,10 +66,7 @@ namespace NorteZo.Mxs
                 MainVM = (MainWindowViewModel) MainW.DataContext;
                 // Sets the host window as owner so the panel stays above it; this relies on Init
                 // having set MaxHWND first.
-                var helper = new WindowInteropHelper(MainW)
-                {
-                    Owner = MaxHWND
-                };
+                new WindowInteropHelper(MainW).Owner = MaxHWND;
                 MainW.Show();
             }
             catch (Exception e) {

@@ -85,14 +85,14 @@ namespace NorteZo.Mxs.Views
             {
                 return export ?? (export = new RelayCommand(x =>
                 {
-                    var items = View.lb.SelectedItems;
-                    if (items.Count == 0)
+                    var selectedItems = View.lb.SelectedItems;
+                    if (selectedItems.Count == 0)
                     {
                         return;
                     }
                     // Builds a MAXScript array of verbatim strings, for example #(@"a",@"b"); a
                     // name that contains a double quote breaks the literal.
-                    var result = Amax.ScriptHelper.ExecuteMaxscriptCommand("NorteZo.ImageExport #(@\""+String.Join("\",@\"",items.Cast<string>())+"\")", MaxsCommandType.ExecuteStringMaxscriptQuery)?.ToString();
+                    var result = Amax.ScriptHelper.ExecuteMaxscriptCommand("NorteZo.ImageExport #(@\""+String.Join("\",@\"",selectedItems.Cast<string>())+"\")", MaxsCommandType.ExecuteStringMaxscriptQuery)?.ToString();
                     if (!String.IsNullOrEmpty(result))
                     {
                         Amax.ShowMessage(result);

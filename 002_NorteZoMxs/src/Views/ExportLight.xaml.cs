@@ -190,8 +190,8 @@ namespace NorteZo.Mxs.Views
                 {
                     // Invalid file name characters are stripped before the name is spliced into a
                     // quoted script string.
-                    var n = Amax.FilterInvalidFileNameChars(Name);
-                    if (String.IsNullOrEmpty(n))
+                    var filterName = Amax.FilterInvalidFileNameChars(Name);
+                    if (String.IsNullOrEmpty(filterName))
                     {
                         Amax.ShowMessage("导出名称不能为空");
                         return;
@@ -201,7 +201,7 @@ namespace NorteZo.Mxs.Views
                     // handle a missing file.
                     var result =
                             Amax.ScriptHelper.ExecuteMaxscriptCommand(
-                                $"NorteZo.LightExport \"{n}\" @\"{ImgFile}\" @\"{AttrPath}\"",
+                                $"NorteZo.LightExport \"{filterName}\" @\"{ImgFile}\" @\"{AttrPath}\"",
                                 MaxsCommandType.ExecuteStringMaxscriptQuery)?.ToString();
                     if (!String.IsNullOrEmpty(result))
                     {

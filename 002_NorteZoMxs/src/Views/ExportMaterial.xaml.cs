@@ -178,12 +178,10 @@ namespace NorteZo.Mxs.Views {
         private RelayCommand openPreview;
         public RelayCommand OpenPreview {
             get => openPreview ?? (openPreview = new RelayCommand(x => {
-                // Opens the preview only when an image exists. The script result is read and then
-                // discarded.
+                // Opens the preview only when an image exists. The script result is discarded.
                 if (File.Exists(ImgFile)){
-                    var executeResult = Amax.ScriptHelper.ExecuteMaxscriptCommand($@"display (openBitMap @""{ImgFile}"")",
+                    Amax.ScriptHelper.ExecuteMaxscriptCommand($@"display (openBitMap @""{ImgFile}"")",
                         MaxsCommandType.ExecuteStringMaxscriptQuery);
-                    executeResult?.ToString();
                 }
             }));
         }

@@ -167,10 +167,8 @@ namespace NorteZo.Mxs.Views {
         public RelayCommand OpenPreview {
             get => openPreview ?? (openPreview = new RelayCommand(x => {
                 if (File.Exists(ImgFile)) {
-                    var executeResult =
-                        Amax.ScriptHelper.ExecuteMaxscriptCommand($@"display (openBitMap @""{ImgFile}"")",
-                            MaxsCommandType.ExecuteStringMaxscriptQuery);
-                    executeResult?.ToString();
+                    Amax.ScriptHelper.ExecuteMaxscriptCommand($@"display (openBitMap @""{ImgFile}"")",
+                        MaxsCommandType.ExecuteStringMaxscriptQuery);
                 }
             }));
         }
@@ -217,10 +215,10 @@ namespace NorteZo.Mxs.Views {
                        var b = ((SolidColorBrush) SelectedRenderBackground.Brush)
                                .Color.B;
                        var vZoom = Math.Round(View.viewZoom.Value, 2).ToString(CultureInfo.InvariantCulture);
-                       var executResult =
+                       var executeResult =
                            Amax.ScriptHelper.ExecuteMaxscriptCommand($@"NorteZo.getRenderModel @""{ImgFile}"" user_color:(color {r} {g} {b}) vZoom:{vZoom} renderW:{Properties.Settings.Default.RenderWidthBig}",
                                MaxsCommandType.ExecuteStringMaxscriptQuery)?.ToString();
-                       if (string.IsNullOrEmpty(executResult) && File.Exists(ImgFile)) {
+                       if (string.IsNullOrEmpty(executeResult) && File.Exists(ImgFile)) {
                            ImageSource = ImageHelper.GetImageSource(ImgFile);
                            // With RenderOverExport on, a successful render exports at once. A
                            // failed render never triggers an export.
@@ -229,7 +227,7 @@ namespace NorteZo.Mxs.Views {
                            }
                        }
                        else {
-                           Amax.ShowMessage(executResult);
+                           Amax.ShowMessage(executeResult);
                        }
                    }));
         }
@@ -246,12 +244,12 @@ namespace NorteZo.Mxs.Views {
                        }
 
                        // The bool is embedded as text, so isGroup receives True or False.
-                       var executResult =
+                       var executeResult =
                            Amax.ScriptHelper.ExecuteMaxscriptCommand($@"NorteZo.ModelExport ""{filterName}"" @""{ImgFile}"" @""{AttrPath}"" isGroup:{SelectedExportMode}",
                                MaxsCommandType.ExecuteStringMaxscriptQuery)?.ToString();
                        // Any non-empty script return is shown to the user.
-                       if (!string.IsNullOrEmpty(executResult)) {
-                           Amax.ShowMessage(executResult);
+                       if (!string.IsNullOrEmpty(executeResult)) {
+                           Amax.ShowMessage(executeResult);
                        }
                    }));
         }

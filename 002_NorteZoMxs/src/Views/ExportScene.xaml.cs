@@ -129,10 +129,8 @@ namespace NorteZo.Mxs.Views {
             get => openPreview ?? (openPreview = new RelayCommand(x => {
                 // Only an existing image is displayed. The script result is discarded.
                 if (File.Exists(ImgFile)) {
-                    var executeResult =
-                        Amax.ScriptHelper.ExecuteMaxscriptCommand($@"display (openBitMap @""{ImgFile}"")",
-                            MaxsCommandType.ExecuteStringMaxscriptQuery);
-                    executeResult?.ToString();
+                    Amax.ScriptHelper.ExecuteMaxscriptCommand($@"display (openBitMap @""{ImgFile}"")",
+                        MaxsCommandType.ExecuteStringMaxscriptQuery);
                 }
             }));
         }
@@ -196,12 +194,12 @@ namespace NorteZo.Mxs.Views {
 
                        // Exports with the current image path and the grouping flag, written as
                        // True or False.
-                       var executResult =
+                       var executeResult =
                            Amax.ScriptHelper.ExecuteMaxscriptCommand($@"NorteZo.SceneExport ""{filterName}"" @""{ImgFile}"" @""{AttrPath}"" isGroup:{SelectedExportMode}",
                                MaxsCommandType.ExecuteStringMaxscriptQuery)?.ToString();
                        // A non-empty return is treated as text for the user.
-                       if (!string.IsNullOrEmpty(executResult)) {
-                           Amax.ShowMessage(executResult);
+                       if (!string.IsNullOrEmpty(executeResult)) {
+                           Amax.ShowMessage(executeResult);
                        }
                    }));
         }
