@@ -21,9 +21,9 @@ namespace NorteZoUpdate
 {
     public partial class MainWindow : Window, INotifyPropertyChanged
     {
-        private HttpClientHandler hand;
+        private HttpClientHandler handler;
         private HttpClient httpClient;
-        private ProgressMessageHandler processMessageHander;
+        private ProgressMessageHandler progressMessageHandler;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -77,17 +77,17 @@ namespace NorteZoUpdate
                 NotifyPropertyChanged();
             }
         }
-        private bool _indeter;
+        private bool _isIndeterminate;
         public bool IsIndeterminate
         {
-            get => _indeter;
+            get => _isIndeterminate;
             set
             {
-                if (_indeter == value)
+                if (_isIndeterminate == value)
                 {
                     return;
                 }
-                _indeter = value;
+                _isIndeterminate = value;
                 NotifyPropertyChanged();
             }
         }
@@ -168,9 +168,9 @@ namespace NorteZoUpdate
             }
 
             DataContext = this;
-            hand = new HttpClientHandler();
-            processMessageHander = new ProgressMessageHandler(hand);
-            httpClient = new HttpClient(processMessageHander);
+            handler = new HttpClientHandler();
+            progressMessageHandler = new ProgressMessageHandler(handler);
+            httpClient = new HttpClient(progressMessageHandler);
             httpClient.Timeout = TimeSpan.FromMinutes(30);
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls12;
             Loaded += MainWindow_Loaded;
@@ -178,16 +178,16 @@ namespace NorteZoUpdate
 
         private bool IsWindows8x()
         {
-            Version v = Environment.OSVersion.Version;
-            Version v2 = new Version("6.2");
-            return v.CompareTo(v2) >= 0;
+            Version osVersion = Environment.OSVersion.Version;
+            Version windows8 = new Version("6.2");
+            return osVersion.CompareTo(windows8) >= 0;
         }
 
         private async void MainWindow_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {
-                await Task.Run(() => { return Load(); });
+                await Task.Run(() => Load());
             }
             catch (Exception ex)
             {
@@ -200,16 +200,16 @@ namespace NorteZoUpdate
         {
             Message = "正在检查更新...";
             string clientVersion = FileVersionInfo.GetVersionInfo(norteZoExe).ProductVersion?.Split('+').FirstOrDefault()?.Trim() ?? "1.0.0";
-            string str = "";
+            string versionJson = "";
             const string url = "https://update.example/client-user/clientversion.txt";
-            var respone = await httpClient.GetAsync(url);
-            if (respone.IsSuccessStatusCode)
+            var response = await httpClient.GetAsync(url);
+            if (response.IsSuccessStatusCode)
             {
-                str = await respone.Content.ReadAsStringAsync();
+                versionJson = await response.Content.ReadAsStringAsync();
             }
-            if (!string.IsNullOrEmpty(str))
+            if (!string.IsNullOrEmpty(versionJson))
             {
-                VersionInfo info = JsonConvert.DeserializeObject<VersionInfo>(str);
+                VersionInfo info = JsonConvert.DeserializeObject<VersionInfo>(versionJson);
                 if (info != null && new Version(clientVersion) < new Version(info.Version))
                 {
                     versionInfo = info;
@@ -283,20 +283,20 @@ namespace NorteZoUpdate
             this.PanelType = PanelType.MessPanel;
             IsIndeterminate = false;
 
-            var oldP = -1;
-            processMessageHander.HttpReceiveProgress += (s, e) =>
+            var lastPercent = -1;
+            progressMessageHandler.HttpReceiveProgress += (s, e) =>
             {
-                if (e.ProgressPercentage != oldP)
+                if (e.ProgressPercentage != lastPercent)
                 {
-                    oldP = e.ProgressPercentage;
-                    Progress = oldP;
+                    lastPercent = e.ProgressPercentage;
+                    Progress = lastPercent;
                 }
             };
 
-            var respone = await httpClient.GetAsync(versionInfo.UpdateUrl);
-            if (respone.IsSuccessStatusCode)
+            var response = await httpClient.GetAsync(versionInfo.UpdateUrl);
+            if (response.IsSuccessStatusCode)
             {
-                var updateStream = await respone.Content.ReadAsStreamAsync();
+                var updateStream = await response.Content.ReadAsStreamAsync();
                 updateStream.Position = 0;
                 Message = "正在更新程序...";
                 Progress = 0;
@@ -309,12 +309,12 @@ namespace NorteZoUpdate
                 }
                 catch (Exception ex)
                 {
-                    throw new Exception($"更新客户端失败:" + ex.ToString());
+                    throw new Exception("更新客户端失败:" + ex);
                 }
             }
             else
             {
-                throw new Exception($"下载更新失败，请检查您的网络");
+                throw new Exception("下载更新失败，请检查您的网络");
             }
         }
 
@@ -349,7 +349,7 @@ namespace NorteZoUpdate
                                 }
                             }
                         }
-                        progress?.Invoke((int)e.PercentDone);
+                        progress?.Invoke(e.PercentDone);
                     };
                     extractor.ExtractArchive(outFullPath);
                 }
@@ -397,7 +397,7 @@ namespace NorteZoUpdate
             }
             else
             {
-                throw new Exception($"没有发现主程序");
+                throw new Exception("没有发现主程序");
             }
         }
     }
